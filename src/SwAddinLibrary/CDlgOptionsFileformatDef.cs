@@ -307,8 +307,8 @@ namespace PowerWorksLibrary
             }
             try
             {
-                Match dateMatch = Regex.Match(DateText, @"\${#(([^""\\]|\\.)*)}");
-                if (dateMatch.Success && dateMatch.Groups.Count == 2)
+                Match dateMatch = Regex.Match(DateText, @"\${#(([^""\\]|\\.)*?)}");
+                if (dateMatch.Success && dateMatch.Groups.Count == 3)
                 {
                     DateTime currentDateTime = DateTime.Now;
                     return currentDateTime.ToString(dateMatch.Groups[1].Value);
@@ -333,7 +333,7 @@ namespace PowerWorksLibrary
             string resolveDateText = DateText;
             try
             {
-                MatchCollection dateMatchCollection = Regex.Matches(DateText, @"\${#(([^""\\]|\\.)*)}");
+                MatchCollection dateMatchCollection = Regex.Matches(DateText, @"\${#(([^""\\]|\\.)*?)}");
                 if (dateMatchCollection != null)
                 {
                     foreach (Match dateMatch in dateMatchCollection)
@@ -491,7 +491,7 @@ namespace PowerWorksLibrary
                 {
                     try
                     {
-                        MatchCollection numberMatchCollection = Regex.Matches(resolvedText, @"\$PRP:""([^""\\]|\\.)*""(""([^""\\]|\\.)*"")");
+                        MatchCollection numberMatchCollection = Regex.Matches(resolvedText, @"\$PRP:""([^""\\]|\\.)*""(""([^""\\]|\\.)*"")?");
                         if (numberMatchCollection != null)
                         {
                             foreach (Match numberMatch in numberMatchCollection)
