@@ -68,7 +68,7 @@ namespace SolidWorks.Interop.sldworks
         public DrawingDoc(params Sheet[] Sheets) : base(swDocumentTypes_e.swDocDRAWING)
         {
             m_Sheets = new List<Sheet>(Sheets);
-            m_CurrentSheet = m_Sheets.Count > 0 ? m_Sheets[0] : null;
+            m_CurrentSheet = m_Sheets[0];
         }
 
         public View ActiveDrawingView { get; private set; }
@@ -80,7 +80,7 @@ namespace SolidWorks.Interop.sldworks
 
         public object GetFirstView()
         {
-            return m_CurrentSheet != null && m_CurrentSheet.Views.Count > 0 ? m_CurrentSheet.Views[0] : null;
+            return m_CurrentSheet.Views.Count > 0 ? m_CurrentSheet.Views[0] : null;
         }
 
         public bool ActivateSheet(string Name)
@@ -96,7 +96,7 @@ namespace SolidWorks.Interop.sldworks
 
         public bool ActivateView(string ViewName)
         {
-            View view = m_CurrentSheet == null ? null : m_CurrentSheet.Views.Find(v => v.Name == ViewName);
+            View view = m_CurrentSheet.Views.Find(v => v.Name == ViewName);
             if (view == null)
             {
                 return false;
@@ -107,10 +107,6 @@ namespace SolidWorks.Interop.sldworks
 
         public override Note InsertNote(string Text)
         {
-            if (m_CurrentSheet == null)
-            {
-                return null;
-            }
             Note note = new Note(this, m_CurrentSheet, Text);
             m_CurrentSheet.Notes.Add(note);
             return note;
