@@ -491,12 +491,12 @@ namespace PowerWorksLibrary
                 {
                     try
                     {
-                        MatchCollection numberMatchCollection = Regex.Matches(resolvedText, @"\$PRP:""([^""\\]|\\.)*""(""([^""\\]|\\.)*"")?");
-                        if (numberMatchCollection != null)
+                        MatchCollection propertyMatchCollection = Regex.Matches(resolvedText, @"\$PRP:""([^""\\]|\\.)*""(""([^""\\]|\\.)*"")?");
+                        if (propertyMatchCollection != null)
                         {
-                            foreach (Match numberMatch in numberMatchCollection)
+                            foreach (Match propertyMatch in propertyMatchCollection)
                             {
-                                resolvedText = resolvedText.Replace(numberMatch.Value, "");
+                                resolvedText = resolvedText.Replace(propertyMatch.Value, "");
                             }
                         }
                     }
@@ -505,12 +505,12 @@ namespace PowerWorksLibrary
 
                     try
                     {
-                        MatchCollection numberMatchCollection = Regex.Matches(resolvedText, @"\$PRPSHEET:""([^""\\]|\\.)*""");
-                        if (numberMatchCollection != null)
+                        MatchCollection propertyMatchCollection = Regex.Matches(resolvedText, @"\$PRPSHEET:""([^""\\]|\\.)*""");
+                        if (propertyMatchCollection != null)
                         {
-                            foreach (Match numberMatch in numberMatchCollection)
+                            foreach (Match propertyMatch in propertyMatchCollection)
                             {
-                                resolvedText = resolvedText.Replace(numberMatch.Value, "");
+                                resolvedText = resolvedText.Replace(propertyMatch.Value, "");
                             }
                         }
                     }
@@ -522,12 +522,12 @@ namespace PowerWorksLibrary
                 {
                     try
                     {
-                        MatchCollection numberMatchCollection = Regex.Matches(resolvedText, @"\$PRPSHEET:""([^""\\]|\\.)*""");
-                        if (numberMatchCollection != null)
+                        MatchCollection propertyMatchCollection = Regex.Matches(resolvedText, @"\$PRPSHEET:""([^""\\]|\\.)*""");
+                        if (propertyMatchCollection != null)
                         {
-                            foreach (Match numberMatch in numberMatchCollection)
+                            foreach (Match propertyMatch in propertyMatchCollection)
                             {
-                                resolvedText = resolvedText.Replace(numberMatch.Value, "");
+                                resolvedText = resolvedText.Replace(propertyMatch.Value, "");
                             }
                         }
                     }
@@ -621,14 +621,14 @@ namespace PowerWorksLibrary
         {
             formatDefinitionTextBox.SelectedText = customComboBox.SelectedItem.ToString();
         }
-        private void buttonConfigOk_Click(object sender, EventArgs e)
+        private void okButton_Click(object sender, EventArgs e)
         {
 
         }
 
 
 
-        private void buttonConfigCancel_Click(object sender, EventArgs e)
+        private void cancelButton_Click(object sender, EventArgs e)
         {
         }
 
@@ -690,7 +690,7 @@ namespace PowerWorksLibrary
             this.cancelButton.Name = "CancelButtonFileRename";
             this.ToolTip1.SetToolTip(this.cancelButton, resources.GetString("CancelButtonFileRename.ToolTip"));
             this.cancelButton.UseVisualStyleBackColor = true;
-            this.cancelButton.Click += new System.EventHandler(this.buttonConfigCancel_Click);
+            this.cancelButton.Click += new System.EventHandler(this.cancelButton_Click);
             // 
             // cancelHintLabel
             // 
@@ -863,7 +863,7 @@ namespace PowerWorksLibrary
             this.okButton.Name = "buttonInsertFileName";
             this.ToolTip1.SetToolTip(this.okButton, resources.GetString("buttonInsertFileName.ToolTip"));
             this.okButton.UseVisualStyleBackColor = true;
-            this.okButton.Click += new System.EventHandler(this.buttonConfigOk_Click);
+            this.okButton.Click += new System.EventHandler(this.okButton_Click);
             // 
             // optionsGroupBox
             // 
