@@ -78,7 +78,7 @@ namespace PowerWorksLibrary
         /// <param name="Extensions">Extensions to be added to the list of extensions in the combobox</param>
         /// <param name="ExtensionsDefaultIndex">The index of  extensions list that will be selected after opening the dialog.</param>
         /// <param name="ExtensionsSelectable">Should the user be allowed to change the selected extension?</param>
-        /// <param name="ExtensionsEditable">Should the user be allowed to change the extensions%extensions list?</param>
+        /// <param name="ExtensionsEditable">Should the user be allowed to change the extensions list?</param>
         /// <param name="bListPropsCommon">Should common custom properties be listed as visible?</param>
         /// <param name="bListPropsForParts">Should custom properties for parts be listed?</param>
         /// <param name="bListPropsForAssemblies">Should custom properties for assemblies be listed?</param>
@@ -268,7 +268,7 @@ namespace PowerWorksLibrary
 
 
             //*** Show the resolved date with invalid characters replaced
-            dateResultLabel.Text = "" + ReplaceInvalidChars(ResolveDate(dateFormatTextBox.Text));
+            dateResultLabel.Text = ReplaceInvalidChars(ResolveDate(dateFormatTextBox.Text));
 
 
 
@@ -433,11 +433,11 @@ namespace PowerWorksLibrary
 
                     if (swDraw.ActivateView(SheetCustomProperties))
                     {
-                        SolidWorks.Interop.sldworks.View View = (SolidWorks.Interop.sldworks.View)swDraw.ActiveDrawingView;
+                        SolidWorks.Interop.sldworks.View View = swDraw.ActiveDrawingView;
                         if (View != null)
                         {
 
-                            SolidWorks.Interop.sldworks.ModelDoc2 Model = (SolidWorks.Interop.sldworks.ModelDoc2)(View.ReferencedDocument);
+                            SolidWorks.Interop.sldworks.ModelDoc2 Model = View.ReferencedDocument;
 
                             if (Model != null)
                             {
@@ -638,7 +638,7 @@ namespace PowerWorksLibrary
 
         private void dateFormatTextBox_TextChanged(object sender, EventArgs e)
         {
-            dateResultLabel.Text = "" + ReplaceInvalidChars(ResolveDate(dateFormatTextBox.Text));
+            dateResultLabel.Text = ReplaceInvalidChars(ResolveDate(dateFormatTextBox.Text));
         }
 
         protected override void Dispose(bool disposing)
